@@ -49,7 +49,8 @@ namespace PridaVex
             {
                 using (var client = new HttpClient
                 {
-                    BaseAddress = new Uri("http://203.0.113.10:5003/")
+                    // GARNEREX_LOGIN_SERVER points the login at another server, such as a local one.
+                    BaseAddress = new Uri(Environment.GetEnvironmentVariable("GARNEREX_LOGIN_SERVER") ?? "http://203.0.113.10:5003/")
                 })
                 {
                     var payload = new

@@ -22,8 +22,8 @@ internal class BdryCalculator
     public BdryCalculator() { }
 
     /// <summary>
-    /// Returns each traced boundary as a list of 2D points. Opens model space for write, so the
-    /// transaction must allow writes.
+    /// Returns each traced boundary as a list of 2D points and draws each one into model space, so
+    /// the transaction must allow writes.
     /// </summary>
     public List<List<Point2d>> Calculate(Database db, Transaction tr, List<BdryExtentEntity> cadEntities)
     {
@@ -68,6 +68,10 @@ internal class BdryCalculator
             // mapping.
             var val =  BoundaryHelper.GetAllPossibleBoundaries(indexPointMap, neighbouringIndices, spatialGrid, cellDim, pointToIndexMap, pointEdgeGraph);
 
+            foreach (var outline in val)
+            {
+                DrawOuterPolyline(outline, btr, tr);
+            }
             return val;
         }
     }
@@ -197,7 +201,7 @@ internal class BdryCalculator
 
         // Fallback value; one of the two branches below always replaces it.
         double gapTolerance = 0.1;
-        if (GeneralSettings.Instance.IsAutoTolerance)
+        if (EGBase.GeneralSettings.Instance.IsAutoTolerance)
         {
             var coordinateArray = indexPointMap.Values;
             // A 2-D k-d tree over all indexed points, used only to measure each point's
@@ -237,7 +241,7 @@ internal class BdryCalculator
         }
         else
         {
-            gapTolerance = GeneralSettings.Instance.GapTolerance;
+            gapTolerance = EGBase.GeneralSettings.Instance.GapTolerance;
         }
         // Intersection handling starts numbering new points at idx so they follow the endpoint
         // indices.
@@ -428,7 +432,7 @@ internal class BdryCalculator
     /// </summary>
     private void DrawOuterPolyline(List<Point2d> plPts, BlockTableRecord btr, Transaction tr)
     {
-        var setting = GeneralSettings.Instance;
+        var setting = EGBase.GeneralSettings.Instance;
         var layerName = setting.LayerName;
         var db = btr.Database;
         var layerTable =
