@@ -36,7 +36,6 @@ namespace Autodesk.AutoCAD.EditorInput
     {
         private readonly ObjectId[] ids;
         internal SelectionSet(ObjectId[] ids) { this.ids = ids; }
-        public int Count => ids.Length;
         public ObjectId[] GetObjectIds() => (ObjectId[])ids.Clone();
     }
 

@@ -35,7 +35,6 @@ namespace Autodesk.AutoCAD.Geometry
         public double Y { get; }
         public double Z { get; }
         public static Vector3d ZAxis => new Vector3d(0, 0, 1);
-        public double Length => Math.Sqrt(X * X + Y * Y + Z * Z);
         public static Vector3d operator *(Vector3d v, double f) => new Vector3d(v.X * f, v.Y * f, v.Z * f);
         public static Vector3d operator +(Vector3d a, Vector3d b) => new Vector3d(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
     }

@@ -37,12 +37,9 @@ namespace KdTree
             this.math = math;
         }
 
-        public int Count { get; private set; }
-
         public void Add(TKey[] point, TValue value)
         {
             var node = new KdTreeNode<TKey, TValue>(point, value);
-            Count++;
             if (root == null) { root = node; return; }
             var parent = root;
             for (int depth = 0; ; depth++)
