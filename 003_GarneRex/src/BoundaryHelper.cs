@@ -58,7 +58,6 @@ namespace GarneRex
         {
             var path = new List<int> { startIdx };
             if (!neighbours.TryGetValue(startIdx, out var startAdj) || startAdj.Count == 0) return path;
-            var start = indexPointMap[startIdx];
             double backAngle = Math.PI;
             int current = startIdx, first = -1;
             for (int step = 0; step <= 2 * edges.Count + 1; step++)
