@@ -23,8 +23,8 @@ namespace PridaVex
         private void PositiveDecimalValidationTextBox(object sender, TextCompositionEventArgs e)
         {
             TextBox tb = (TextBox)sender;
-            string trialText = tb.Text.Insert(tb.CaretIndex, e.Text);
-            string sep = System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+            string trialText = tb.Text.Remove(tb.SelectionStart, tb.SelectionLength).Insert(tb.SelectionStart, e.Text);
+            string sep = System.Globalization.CultureInfo.InvariantCulture.NumberFormat.NumberDecimalSeparator;
             var regex = new System.Text.RegularExpressions.Regex(@"^\d*(" + System.Text.RegularExpressions.Regex.Escape(sep) + @"?\d*)?$");
             e.Handled = !regex.IsMatch(trialText);
         }
@@ -94,8 +94,7 @@ namespace PridaVex
 
         private void SelectAddress(object sender, KeyboardFocusChangedEventArgs e)
         {
-            
-
+            (sender as TextBox)?.SelectAll();
         }
 
         private void PositiveNumericTextBox_Pasting(object sender, DataObjectPastingEventArgs e)
@@ -111,7 +110,7 @@ namespace PridaVex
 
         private void SelectAddress(object sender, MouseButtonEventArgs e)
         {
-
+            (sender as TextBox)?.SelectAll();
         }
     }
 

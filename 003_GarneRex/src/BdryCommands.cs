@@ -65,7 +65,7 @@ namespace GarneRex
             {
                 var entities = sel.Value.GetObjectIds().Select(id => tr.GetObject(id, OpenMode.ForRead))
                     .Where(o => o is Line || o is Polyline || o is Polyline2d || o is Circle || o is Arc || o is Ellipse || o is Spline)
-                    .Select(o => new BdryExtentEntity((Curve)o)).ToList();
+                    .Select(o => new BdryExtentEntity((Curve)o)).Where(e => e.ChildExtents.Count > 0).ToList();
                 if (entities.Count == 0)
                 {
                     doc.Editor.WriteMessage("\nNo lines, polylines, circles, arcs, ellipses or splines selected.\n");
