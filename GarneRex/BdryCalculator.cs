@@ -36,19 +36,19 @@ internal class BdryCalculator
         // Edges are stored as (smaller index, larger index), so a segment drawn in either
         // direction, or twice, is kept once.
         HashSet<(int, int)> pointEdgeGraph = new HashSet<(int, int)>();
-        string logDir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "temp_log.txt");
-        using (var sw = new AppStopwatch("App Execution", logDir))
+        string logPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "temp_log.txt");
+        using (var sw = new AppStopwatch("App Execution", logPath))
         {
-            var containingEvaluations = new BdryExtentBase();
-            containingEvaluations.ChildExtents.AddRange(cadEntities);
+            var rootExtent = new BdryExtentBase();
+            rootExtent.ChildExtents.AddRange(cadEntities);
 
-            containingEvaluations.CreateTree();
+            rootExtent.CreateTree();
             sw.LogStep("completed PerformRTree");
 
-            List<BdryExtentBase> ent =
-                containingEvaluations.GetImmediateChildrenEntities();
+            List<BdryExtentBase> entities =
+                rootExtent.GetImmediateChildrenEntities();
 
-            PerformPointsMapping(indexPointMap, pointToIndexMap, pointEdgeGraph, ent);
+            PerformPointsMapping(indexPointMap, pointToIndexMap, pointEdgeGraph, entities);
 
             sw.LogStep("points map completed");
 
@@ -66,13 +66,13 @@ internal class BdryCalculator
 
             // The edge set passed here already holds the intersection edges added during point
             // mapping.
-            var val =  BoundaryHelper.GetAllPossibleBoundaries(indexPointMap, neighbouringIndices, spatialGrid, cellDim, pointToIndexMap, pointEdgeGraph);
+            var outlines = BoundaryHelper.GetAllPossibleBoundaries(indexPointMap, neighbouringIndices, spatialGrid, cellDim, pointToIndexMap, pointEdgeGraph);
 
-            foreach (var outline in val)
+            foreach (var outline in outlines)
             {
                 DrawOuterPolyline(outline, btr, tr);
             }
-            return val;
+            return outlines;
         }
     }
     /// <summary>
@@ -200,23 +200,23 @@ internal class BdryCalculator
         }
 
         // Fallback value; one of the two branches below always replaces it.
-        double gapTolerance = 0.1;
+        double gapTolerance = EGBase.GeneralSettings.DefaultGapTolerance;
         if (EGBase.GeneralSettings.Instance.IsAutoTolerance)
         {
-            var coordinateArray = indexPointMap.Values;
+            var points = indexPointMap.Values;
             // A 2-D k-d tree over all indexed points, used only to measure each point's
             // nearest-neighbour spacing.
-            var entities = new KdTree.KdTree<double, Point2d>(2, new DoubleMath());
-            foreach (var point in coordinateArray)
+            var tree = new KdTree.KdTree<double, Point2d>(2, new DoubleMath());
+            foreach (var point in points)
             {
-                entities.Add(new double[] { point.X, point.Y }, point);
+                tree.Add(new double[] { point.X, point.Y }, point);
             }
-            var distances = new List<double>(coordinateArray.Count);
+            var distances = new List<double>(points.Count);
 
             // For each node, search k = 2 nearest neighbours (nearest + self)
-            foreach (var pt in coordinateArray)
+            foreach (var pt in points)
             {
-                var nbrs = entities.GetNearestNeighbours(new double[] { pt.X, pt.Y }, 2);
+                var nbrs = tree.GetNearestNeighbours(new double[] { pt.X, pt.Y }, 2);
 
                 double best = double.MaxValue;
                 foreach (var node in nbrs)
@@ -230,8 +230,7 @@ internal class BdryCalculator
                     }
                 }
 
-                double dist = Math.Sqrt(best);        // convert squared distance
-                distances.Add(dist);
+                distances.Add(Math.Sqrt(best));        // convert squared distance
             }
 
             // The 55th-percentile spacing becomes the gap tolerance, e.g. sorted spacings {1, 2,
@@ -245,9 +244,9 @@ internal class BdryCalculator
         }
         // Intersection handling starts numbering new points at idx so they follow the endpoint
         // indices.
-        var inserectionPair = IntersectionService.CollectIntersectingPairs(items, gapTolerance);
+        var intersectionPairs = IntersectionService.CollectIntersectingPairs(items, gapTolerance);
         IntersectionService.IntroduceIntersectionPointsFromPairs(items,
-                                                                inserectionPair,
+                                                                intersectionPairs,
                                                                                 indexPointMap,
                                                                                 pointEdgeGraph,
                                                                                 idx,
@@ -293,9 +292,9 @@ internal class BdryCalculator
     /// Same indexing as the point-mapping loop for a single entity. Returns the next free index,
     /// which the caller must pass to the next call to keep indices unique.
     /// </summary>
-    private int AddIsolatedEntPoints(Dictionary<int, Point2d> IndexPoint,
-                                                                        Dictionary<Point2d, int> PointToIndex,
-                                                                        HashSet<(int, int)> PointEdgeGraph,
+    private int AddIsolatedEntPoints(Dictionary<int, Point2d> indexPointMap,
+                                                                        Dictionary<Point2d, int> pointToIndexMap,
+                                                                        HashSet<(int, int)> pointEdgeGraph,
                                                                         int idx,
                                                                         BdryExtentEntity item,
                                                                         Dictionary<int, int> degree)
@@ -308,26 +307,26 @@ internal class BdryCalculator
             var start = seg.StartPoint;
             var end = seg.EndPoint;
 
-            if (!PointToIndex.TryGetValue(start, out var u))
+            if (!pointToIndexMap.TryGetValue(start, out var u))
 
             {
                 u = idx;
-                IndexPoint[idx] = start;
-                PointToIndex[start] = idx;
+                indexPointMap[idx] = start;
+                pointToIndexMap[start] = idx;
                 idx++;
             }
 
-            if (!PointToIndex.TryGetValue(end, out var v))
+            if (!pointToIndexMap.TryGetValue(end, out var v))
 
             {
                 v = idx;
-                IndexPoint[idx] = end;
-                PointToIndex[end] = idx;
+                indexPointMap[idx] = end;
+                pointToIndexMap[end] = idx;
                 idx++;
             }
 
             var key = u < v ? (u, v) : (v, u);
-            PointEdgeGraph.Add(key);
+            pointEdgeGraph.Add(key);
             if (!degree.ContainsKey(u))
             {
                 degree[u] = 0;
@@ -409,12 +408,12 @@ internal class BdryCalculator
 
             int cx = (int)Math.Floor(p.X / cellDim);
             int cy = (int)Math.Floor(p.Y / cellDim);
-            var edgeCell = (cx, cy);
+            var cell = (cx, cy);
 
-            if (!squareMap.TryGetValue(edgeCell, out var lst))
+            if (!squareMap.TryGetValue(cell, out var lst))
             {
                 lst = new List<int>();
-                squareMap[edgeCell] = lst;
+                squareMap[cell] = lst;
             }
             lst.Add(id);
         }
