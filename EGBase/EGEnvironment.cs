@@ -39,12 +39,12 @@ namespace EGBase
             get
             {
                 var path = AssemblyDirectory;
-                var programDataFolder = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles);
+                var programFilesFolder = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles);
                 var allUserFolder = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
                 // This is a case-sensitive substring test. For an assembly under the Program Files
                 // folder, the result becomes the common application data folder joined with the
                 // two short names. Otherwise the assembly folder is returned as is.
-                if (path.Contains(programDataFolder))
+                if (path.Contains(programFilesFolder))
                 {
                     // 使用固定的英文公司/产品简称构造目录，确保跨语言系统一致
                     path = Path.Combine(allUserFolder, CompanyShortName, ProductShortName);

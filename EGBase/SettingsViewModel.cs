@@ -5,7 +5,6 @@
  * constants. ResetToDefaults and ReloadFromCurrent change only this copy, and writing back is left
  * to GeneralSettings.ApplyFromViewModel.
  */
-using EGBase;
 using System.Windows.Media;
 
 namespace EGBase

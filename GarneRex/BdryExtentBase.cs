@@ -1,8 +1,6 @@
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
-using KdTree;
 using System.Collections.Generic;
-using System.Runtime.Remoting.Contexts;
 
 namespace GarneRex
 {

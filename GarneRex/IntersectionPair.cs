@@ -1,5 +1,3 @@
-using GarneRex;
-
 namespace GarneRex
 {
 

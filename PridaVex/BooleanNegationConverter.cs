@@ -8,9 +8,8 @@ namespace PridaVex
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            if (value is bool)
+            if (value is bool boolValue)
             {
-                bool boolValue = (bool)value;
                 return !boolValue;  // Negate the value
             }
             return value; // If value is not a boolean, just return it
@@ -18,9 +17,8 @@ namespace PridaVex
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            if (value is bool)
+            if (value is bool boolValue)
             {
-                bool boolValue = (bool)value;
                 return !boolValue;  // Negate again when converting back
             }
             return value;

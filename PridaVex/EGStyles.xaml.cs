@@ -39,7 +39,7 @@ namespace PridaVex
             if (!System.Text.RegularExpressions.Regex.IsMatch(tb.Text, dblRegex) ||
                 string.IsNullOrEmpty(tb.Text))
             {
-                BindingExpression b = ((TextBox)sender).GetBindingExpression(TextBox.TextProperty);
+                BindingExpression b = tb.GetBindingExpression(TextBox.TextProperty);
                 if (b != null)
                 {
                     b.UpdateTarget();
@@ -65,10 +65,9 @@ namespace PridaVex
         private void TextBox_PreviewLostKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
         {
             TextBox txtValue = sender as TextBox;
-            double val = 0.0;
-            if (!double.TryParse(txtValue.Text, out val))
+            if (!double.TryParse(txtValue.Text, out _))
             {
-                BindingExpression b = ((TextBox)sender).GetBindingExpression(TextBox.TextProperty);
+                BindingExpression b = txtValue.GetBindingExpression(TextBox.TextProperty);
                 if (b != null)
                 {
                     b.UpdateTarget();
@@ -80,10 +79,9 @@ namespace PridaVex
         private void DecimalTextBoxInDGCell_PreviewLostKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
         {
             TextBox txtValue = sender as TextBox;
-            double val = 0.0;
-            if (!double.TryParse(txtValue.Text, out val))
+            if (!double.TryParse(txtValue.Text, out _))
             {
-                BindingExpression b = ((TextBox)sender).GetBindingExpression(TextBox.TextProperty);
+                BindingExpression b = txtValue.GetBindingExpression(TextBox.TextProperty);
                 if (b != null)
                 {
                     b.UpdateTarget();

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Shapes;
 
 namespace PridaVex
 {
@@ -26,11 +25,11 @@ namespace PridaVex
         {
             try
             {
-                string fp = System.IO.Path.Combine(EGBase.EGEnvironment.ResourcesPath, "BeEULA.rtf");
+                string eulaPath = Path.Combine(EGBase.EGEnvironment.ResourcesPath, "BeEULA.rtf");
 
                 var psInfo = new System.Diagnostics.ProcessStartInfo()
                 {
-                    FileName = fp,
+                    FileName = eulaPath,
                     UseShellExecute = true
                 };
                 System.Diagnostics.Process.Start(psInfo);
