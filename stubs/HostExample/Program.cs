@@ -23,7 +23,7 @@ namespace HostExample
             var doc = new Document(db);
             Application.DocumentManager.MdiActiveDocument = doc;
 
-            var crossing = new Polyline(3);
+            var crossing = new Polyline(4);
             crossing.AddVertexAt(0, new Point2d(5, 5), 0, 0, 0);
             crossing.AddVertexAt(1, new Point2d(15, 5), 0, 0, 0);
             crossing.AddVertexAt(2, new Point2d(15, 15), 0, 0, 0);
