@@ -24,8 +24,7 @@ namespace PridaVex
         {
             TextBox tb = (TextBox)sender;
             string trialText = tb.Text.Remove(tb.SelectionStart, tb.SelectionLength).Insert(tb.SelectionStart, e.Text);
-            string sep = System.Globalization.CultureInfo.InvariantCulture.NumberFormat.NumberDecimalSeparator;
-            var regex = new System.Text.RegularExpressions.Regex(@"^\d*(" + System.Text.RegularExpressions.Regex.Escape(sep) + @"?\d*)?$");
+            var regex = new System.Text.RegularExpressions.Regex(@"^\d*(\.?\d*)?$");
             e.Handled = !regex.IsMatch(trialText);
         }
 
